@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class SerializableDictionary<TKey, TValue>
+    : System.Collections.Generic.Dictionary<TKey, TValue>, ISerializationCallbackReceiver
+{
+    #region Private members
+
+    [SerializeField]
+    private List<TKey> keys = new List<TKey>();
+
+    [SerializeField]
+    private List<TValue> values = new List<TValue>();
+
+    #endregion
+
+
+    #region ISerializationCallbackReceiver implementation
+
+    public void OnBeforeSerialize()
+    {
+        keys.Clear();
+        values.Clear();
+
+        foreach (var pair in this)
+        {
+            keys.Add(pair.Key);
+            values.Add(pair.Value);
+        }
+    }
+
+    public void OnAfterDeserialize()
+    {
+        this.Clear();
+
+        if (keys.Count != values.Count)
+            throw new System.Exception(string.Format("there are {0} keys and {1} values after deserialization. Make sure that both key and value types are serializable.", keys.Count, values.Count));
+
+        for (var i = 0; i < keys.Count; i++)
+            this.Add(keys[i], values[i]);
+    }
+
+    #endregion
+}
