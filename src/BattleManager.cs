@@ -171,7 +171,7 @@ public class BattleManager : Manager {
     }
 
     static IEnumerator HandleMonsterDefeatCoroutine() {
-        yield return new WaitForSeconds(GameDataManager.GetGameTuning().Get("monster_death_delay") / timeMultiplier);
+        yield return new WaitForSeconds((float)GameDataManager.GetGameTuning().Get("monster_death_delay") / timeMultiplier);
         HandleMonsterDefeatAction();
     }
 
@@ -204,7 +204,7 @@ public class BattleManager : Manager {
     public static void HandleBossDefeat() {
         double exp = Formulas.GetMonsterExp(player.level);
         if (player.level == 0) {
-            exp = GameDataManager.GetGameTuning().Get("tutorial_exp_reward");
+            exp = (double)GameDataManager.GetGameTuning().Get("tutorial_exp_reward");
         }
         PlayerManager.IncreaseExp(exp);
 
@@ -246,7 +246,7 @@ public class BattleManager : Manager {
 
     static IEnumerator HandleBossDefeatCoroutine() {
         yield return new WaitForSeconds(
-            GameDataManager.GetGameTuning().Get("monster_death_delay") / timeMultiplier);
+            (float)GameDataManager.GetGameTuning().Get("monster_death_delay") / timeMultiplier);
         HandleBossDefeatAction();
     }
 
@@ -272,7 +272,7 @@ public class BattleManager : Manager {
     }
 
     static IEnumerator HandleBossVictoryCoroutine() {
-        yield return new WaitForSeconds(GameDataManager.GetGameTuning().Get("monster_death_delay") / timeMultiplier);
+        yield return new WaitForSeconds((float)GameDataManager.GetGameTuning().Get("monster_death_delay") / timeMultiplier);
         ReturnToPreviousLevel();
         SetBossAvailable();
         GameObjectRef.BackButton.gameObject.SetActive(false);
@@ -283,7 +283,7 @@ public class BattleManager : Manager {
     public static void AdvanceToBossLevel() {
         player.level++;
         Save();
-        bossTimer = GameDataManager.GetGameTuning().Get("boss_timer") + BonusManager.GetBossTimerIncreaseBonus();
+        bossTimer = (double)GameDataManager.GetGameTuning().Get("boss_timer") + BonusManager.GetBossTimerIncreaseBonus();
         AnalyticsManager.LogLevelAchieved();
 
         Hud.updateLevelText(player.level);

@@ -29,7 +29,7 @@ public class HeroInfoDialog : Dialog {
 			monsterImage.sprite = Resources.Load<Sprite>("Icons/Damage");
 			monsterImage.color = GameConstants.color_1f_1f_1f_1f;
   	} else {
-  		foreach(var monsterIter in GameDataManager.GetMonstersInGroup(monsterGroupId))
+  		foreach(var monsterIter in GameDataManager.GetMonstersInGroup(monsterGroupId).GetEnumerator())
 			{
 				Monster m = monsterIter.Value;
 				Image monsterImage = dialog.transform.Find("Monster Panel/Monster Image Stage " + m.evolutionForm).GetComponent<Image>();

@@ -215,7 +215,8 @@ public class Upgrade
         monster_xp,
         tap_crit_chance,
         tap_crit_dmg,
-        tap_dmg_dps
+        tap_dmg_dps,
+        None
     }
 
 

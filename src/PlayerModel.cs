@@ -118,10 +118,10 @@ public static class PlayerModel
             } finally
             {
 
-                if (fs != null)
-                    fs.Close();
                 if (cryptoStream != null)
                     cryptoStream.Close();
+                if (fs != null)
+                    fs.Close();
             }
 
         } else

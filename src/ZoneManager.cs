@@ -118,7 +118,7 @@ class ZoneManager : Manager
 	{
 		// player.level is at the probably boss level, so generate Ftue accordingly
 		if (FtueManager.onFTUEBoss()) {
-			Ftue ftue = FtueManager.getData(player.numTimesAscended, player.level);
+			Ftue ftue = FtueManager.getData(player.numTimesAscended, player.level, 1);
 			return GameDataManager.GetMonsters().Get(ftue.monsterId);
 		} else if (player.bossId > 0) {
 			return GameDataManager.GetMonsters().Get(player.bossId);

@@ -1,0 +1,1 @@
+public enum encounterType { Monster, Boss }
