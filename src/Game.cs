@@ -62,7 +62,6 @@ public class Game : MonoBehaviour
 		AnalyticsManager.Initialize();
 		DDNA.Instance.StartSDK();
 		AnalyticsManager.OnAnalyticsInitalized();
-		AnalyticsManager.LogLogin();
 		TapperManager.Initialize();
 		IapManager = new IapManager();
 		IapManager.Initialize();
@@ -98,14 +97,6 @@ public class Game : MonoBehaviour
 	void FixedUpdate()
 	{
 		TapperManager.CheckFTUETapper();
-	}
-
-	void OnApplicationPause(bool paused)
-	{
-		if (paused)
-		{
-			PlayerModel.Commit();
-		}
 	}
 
 	void OnApplicationQuit()

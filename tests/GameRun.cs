@@ -19,6 +19,9 @@ public sealed class GameRun
 
 	public string Screen => Output.Substring(Math.Max(0, Output.LastIndexOf("== screen")));
 
+	// The lines of the n-th screen printed (0 = the first "screen" command)
+	public string[] Lines(int n) => Output.Split("== screen")[n + 1].Split('\n');
+
 	public static string NewDataFolder() => Directory.CreateTempSubdirectory("pokeclicker-").FullName;
 
 	public static GameRun Play(params string[] commands) => PlayIn(NewDataFolder(), commands);
@@ -54,11 +57,13 @@ public sealed class GameRun
 	}
 
 	// The text shown at a path on the last screen, or null
-	public string Text(string path)
-	{
-		string prefix = path + ": ";
-		return Screen.Split('\n').Where(line => line.StartsWith(prefix)).Select(line => line.Substring(prefix.Length)).FirstOrDefault();
-	}
+	public string Text(string path) => Screen.Split('\n').Text(path);
 
 	public bool Shows(string line) => Screen.Split('\n').Contains(line);
+}
+
+public static class ScreenLines
+{
+	// The text at a path among a screen's lines, or null
+	public static string Text(this string[] lines, string path) => lines.FirstOrDefault(line => line.StartsWith(path + ": "))?.Substring(path.Length + 2);
 }

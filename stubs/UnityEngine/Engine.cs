@@ -64,12 +64,6 @@ namespace UnityEngine
 			Input.pressed.Add(key);
 		}
 
-		// Sends OnApplicationPause(paused) to the behaviours, as the engine does when the app goes to or comes from the background.
-		public static void Pause(bool paused)
-		{
-			SendToBehaviours("OnApplicationPause", paused);
-		}
-
 		// Clicks the button at a path that Screen() prints. Gives null, or what went wrong.
 		public static string Click(string path)
 		{
