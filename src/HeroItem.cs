@@ -51,12 +51,7 @@ public class HeroItem {
 	// The background of the hero's skill icons
 	public void SetAbilitySprite(Monster monster)
 	{
-		Sprite[] backgrounds = MenuManager.ABILITY_BACKGROUNDS;
-		if (backgrounds == null || backgrounds.Length == 0) {
-			abilitySprite = null;
-			return;
-		}
-		abilitySprite = backgrounds[System.Math.Abs(monster.groupId) % backgrounds.Length];
+		abilitySprite = MenuManager.ABILITY_BACKGROUNDS[monster.groupId % MenuManager.ABILITY_BACKGROUNDS.Length];
 	}
 
 	public void SetName(string text)
@@ -116,9 +111,7 @@ public class HeroItem {
 
 	public void AddSkill(HeroSkillItem skill)
 	{
-		if (abilitySprite != null) {
-			skill.GetGameObject().GetComponent<Image>().sprite = abilitySprite;
-		}
+		skill.GetGameObject().GetComponent<Image>().sprite = abilitySprite;
 		skill.GetGameObject().transform.SetParent(skillsPanel, false);
 	}
 
