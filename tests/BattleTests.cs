@@ -26,11 +26,11 @@ public class BattleTests
 	[Fact]
 	public void TapsDamageTheMonsterAndChaseTheTapperHintAway()
 	{
-		var run = GameRun.Play("tap 5", "screen", "@sleep 6", "wait 0.1", "screen", "tap 5", "screen");
+		var run = GameRun.Play("tap 5", "screen", "@sleep 7", "wait 0.1", "screen", "tap 5", "screen");
 
 		Assert.Contains("Canvas/Battle/Health Text: 31 HP", run.Lines(0));
 		Assert.DoesNotContain(Hint, run.Lines(0));
-		Assert.Contains(Hint, run.Lines(1)); // 3 s of real time without a tap (and up to 3 s for the host to start under load)
+		Assert.Contains(Hint, run.Lines(1)); // over 3 s of real time without a tap (the host may take up to 4 s to start), before the fast hint at 8 s
 		Assert.False(run.Shows(Hint));
 		Assert.Equal("26 HP", run.Text("Canvas/Battle/Health Text"));
 		Assert.Contains("DDNA event timesTappedMilestone {\"userLevel\":0,\"numTimesAscended\":0.0,\"timesTapped\":10}", run.Errors);
