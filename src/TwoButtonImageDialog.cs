@@ -2,27 +2,15 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-public class TwoButtonImageDialog : Dialog {
+// A OneButtonImageDialog with a cancel button that only closes.
+public class TwoButtonImageDialog : OneButtonImageDialog {
 
-  public TwoButtonImageDialog(string text, string imagePath, UnityAction exitCall) {
-  	SetComponents(text, imagePath, exitCall);
+  public TwoButtonImageDialog(string text, string imagePath, UnityAction exitCall) : base(text, imagePath, exitCall) {
+  	dialog.transform.Find("Button Panel/Cancel Button").GetComponent<Button>().onClick.AddListener(CloseDialog);
   }
 
   public override GameObject Instantiate() {
   	return Object.Instantiate(GameObjectRef.TwoButtonImageDialog) as GameObject;
-  }
-
-  public void SetComponents(string text, string imagePath, UnityAction exitCall) {
-  	dialog.transform.Find("Text").GetComponent<Text>().text = text;
-  	dialog.transform.Find("Image").GetComponent<Image>().sprite = IconManager.GetMonsterAtlas().GetSprite(imagePath);
-  	if (exitCall != null) {
-  		dialog.transform.Find("Button Panel/Button").GetComponent<Button>().onClick.AddListener(() => {
-  			CloseDialogWithAction(exitCall);
-  		});
-  	} else {
-  		dialog.transform.Find("Button Panel/Button").GetComponent<Button>().onClick.AddListener(CloseDialog);
-  	}
-  	dialog.transform.Find("Button Panel/Cancel Button").GetComponent<Button>().onClick.AddListener(CloseDialog);
   }
 
 }
