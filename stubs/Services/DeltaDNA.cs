@@ -21,7 +21,6 @@ namespace DeltaDNA
 		public List<GameEvent> events = new List<GameEvent>();
 
 		public bool HasStarted { get; private set; }
-		public bool isStarted { get { return HasStarted; } }
 
 		public void StartSDK()
 		{

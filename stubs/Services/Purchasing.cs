@@ -53,7 +53,7 @@ namespace UnityEngine.Purchasing
 	{
 		public ProductDefinition definition { get; private set; }
 		public ProductMetadata metadata { get; private set; }
-		public string receipt { get; internal set; }
+		public string receipt { get; private set; }
 
 		public Product(ProductDefinition definition, ProductMetadata metadata)
 		{
@@ -135,8 +135,6 @@ namespace UnityEngine.Purchasing
 	public static class UnityPurchasing
 	{
 		static HashSet<string> approved = new HashSet<string>();
-		internal static Dictionary<string, string> receipts = new Dictionary<string, string>(); // receipt -> product id
-		static int transactions;
 
 		// Test hook, the only way a purchase is paid: the next purchase of this product goes through, once.
 		public static void ApprovePurchase(string productId)
@@ -167,9 +165,6 @@ namespace UnityEngine.Purchasing
 		{
 			if (approved.Remove(product.definition.id))
 			{
-				transactions++;
-				product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"T" + transactions + "\",\"Payload\":\"\"}";
-				receipts[product.receipt] = product.definition.id;
 				Debug.Log("Purchase " + product.definition.id + ": approved");
 				listener.ProcessPurchase(new PurchaseEventArgs(product));
 			}
@@ -228,18 +223,10 @@ namespace UnityEngine.Purchasing.Security
 
 	public class GooglePlayReceipt : IPurchaseReceipt
 	{
-		public string productID { get; private set; }
-		public DateTime purchaseDate { get; private set; }
-		public string transactionID { get; private set; }
-		public GooglePurchaseState purchaseState { get; private set; }
-
-		public GooglePlayReceipt(string productID, string transactionID, DateTime purchaseDate, GooglePurchaseState purchaseState)
-		{
-			this.productID = productID;
-			this.transactionID = transactionID;
-			this.purchaseDate = purchaseDate;
-			this.purchaseState = purchaseState;
-		}
+		public string productID { get; set; }
+		public DateTime purchaseDate { get; set; }
+		public string transactionID { get; set; }
+		public GooglePurchaseState purchaseState { get; set; }
 	}
 
 	public class AppleInAppPurchaseReceipt : IPurchaseReceipt
@@ -265,20 +252,14 @@ namespace UnityEngine.Purchasing.Security
 		public static byte[] Data() { return new byte[0]; }
 	}
 
-	// Accepts only the receipts this store issued.
+	// The game validates receipts only on Android and Apple players, never on this desktop one; no receipt is valid here.
 	public class CrossPlatformValidator
 	{
 		public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId) { }
 
 		public IPurchaseReceipt[] Validate(string unityIAPReceipt)
 		{
-			string productId;
-			if (unityIAPReceipt == null || !UnityPurchasing.receipts.TryGetValue(unityIAPReceipt, out productId))
-			{
-				throw new IAPSecurityException();
-			}
-			string transactionId = Newtonsoft.Json.Linq.JObject.Parse(unityIAPReceipt).Value<string>("TransactionID");
-			return new IPurchaseReceipt[] { new GooglePlayReceipt(productId, transactionId, DateTime.Now, GooglePurchaseState.Purchased) };
+			throw new IAPSecurityException();
 		}
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
 	}
 
 	// Keeps parameters; plays nothing.
@@ -24,8 +23,6 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-		public void Play(string stateName) { }
-		public void Play(string stateName, int layer) { }
 		public void Play(string stateName, int layer, float normalizedTime) { }
 
 		internal override Component Copy()

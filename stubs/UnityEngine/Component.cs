@@ -63,16 +63,6 @@ namespace UnityEngine
 			Engine.StopCoroutine(routine);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Engine.coroutines.FindAll(c => c.routine == routine).ForEach(Engine.StopCoroutine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.coroutines.FindAll(c => ReferenceEquals(c.owner, this)).ForEach(Engine.StopCoroutine);
-		}
-
 		internal override Component Copy()
 		{
 			MonoBehaviour b = (MonoBehaviour)base.Copy();
@@ -110,6 +100,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 }

@@ -18,18 +18,13 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write(LogType.Log, Text(message), ""); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Write(LogType.Warning, Text(message), ""); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write(LogType.Error, Text(message), ""); }
-		public static void LogError(object message, Object context) { LogError(message); }
 
 		public static void LogException(Exception exception)
 		{
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
 		}
 
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 
 		private static string Text(object message)
 		{

@@ -67,37 +67,38 @@ namespace UnityEngine
 		// Clicks the button at a path that Screen() prints. Gives null, or what went wrong.
 		public static string Click(string path)
 		{
-			GameObject go = FindPath(path);
-			if ((object)go == null)
-				return "no object at " + path;
-			if (!Shown(go))
-				return path + " is not shown";
-			Button button = go.FindComponent(typeof(Button)) as Button;
-			if ((object)button == null || !button.enabled)
-				return "no button at " + path;
-			if (!button.interactable)
-				return path + " is not interactable";
+			string error = Reach(path, "button", out Button button);
+			if (error != null)
+				return error;
 			button.onClick.Invoke();
 			DestroyPending();
 			return null;
 		}
 
-		// Types text into the input field at a path, as a user who then ends the edit. Gives null, or what went wrong.
+		// Types text into the input field at a path. Gives null, or what went wrong.
 		public static string Type(string path, string text)
 		{
+			string error = Reach(path, "input field", out InputField field);
+			if (error != null)
+				return error;
+			field.text = text;
+			return null;
+		}
+
+		// The shown, enabled and interactable control at a path, or what keeps a user from it.
+		private static string Reach<T>(string path, string kind, out T control) where T : Selectable
+		{
 			GameObject go = FindPath(path);
+			control = (object)go == null ? null : go.FindComponent(typeof(T)) as T;
 			if ((object)go == null)
 				return "no object at " + path;
-			if (!Shown(go))
-				return path + " is not shown";
-			InputField field = go.FindComponent(typeof(InputField)) as InputField;
-			if ((object)field == null || !field.enabled)
-				return "no input field at " + path;
-			if (!field.interactable)
+			for (Transform t = go.transform; (object)t != null; t = t.parent)
+				if (Hidden(t))
+					return path + " is not shown";
+			if ((object)control == null || !control.enabled)
+				return "no " + kind + " at " + path;
+			if (!control.interactable)
 				return path + " is not interactable";
-			field.text = text;
-			field.onEndEdit.Invoke(field.text);
-			DestroyPending();
 			return null;
 		}
 
@@ -123,8 +124,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray())
 			{
-				Vector3 scale = go.transform.localScale;
-				if (!go.activeSelf || scale.x == 0f || scale.y == 0f)
+				if (Hidden(go.transform))
 					continue;
 				string path = prefix + Label(objects, go);
 				foreach (Component c in go.Components)
@@ -165,12 +165,10 @@ namespace UnityEngine
 			return count > 1 ? go.name + "[" + index + "]" : go.name;
 		}
 
-		private static bool Shown(GameObject go)
+		// Inactive or scaled to nothing: neither it nor its children are seen.
+		private static bool Hidden(Transform t)
 		{
-			for (Transform t = go.transform; (object)t != null; t = t.parent)
-				if (!t.gameObject.activeSelf || t.localScale.x == 0f || t.localScale.y == 0f)
-					return false;
-			return true;
+			return !t.gameObject.activeSelf || t.localScale.x == 0f || t.localScale.y == 0f;
 		}
 
 		// The object a path segment names among siblings (roots when parent is null).
@@ -277,11 +275,7 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in coroutines.ToArray())
 			{
-				if (c.done)
-					continue;
-				if ((object)c.owner != null && c.owner.destroyed)
-					StopCoroutine(c);
-				else if (Ready(c))
+				if (!c.done && Ready(c))
 					Advance(c);
 			}
 		}

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 
 	public class UnityEvent
 	{
@@ -43,39 +42,4 @@ namespace UnityEngine.Events
 		}
 	}
 
-	public class UnityEvent<T0>
-	{
-		private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-		public void AddListener(UnityAction<T0> call)
-		{
-			if (call != null)
-				listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			listeners.RemoveAll(l => l == call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
-		public void Invoke(T0 arg0)
-		{
-			foreach (UnityAction<T0> call in listeners.ToArray())
-			{
-				try
-				{
-					call(arg0);
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-				}
-			}
-		}
-	}
 }

@@ -99,16 +99,6 @@ namespace UnityEngine
 
 		internal List<Component> Components { get { return components; } }
 
-		internal int IndexOf(Component c)
-		{
-			return c is Transform ? -1 : components.IndexOf(c);
-		}
-
-		internal Component ComponentAt(int index)
-		{
-			return index < 0 ? rectTransform : components[index];
-		}
-
 		internal GameObject Clone(string cloneName)
 		{
 			GameObject copy = new GameObject(cloneName, false);

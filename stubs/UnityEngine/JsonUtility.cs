@@ -32,31 +32,16 @@ namespace UnityEngine
 
 		public static string ToJson(object obj)
 		{
-			return ToJson(obj, false);
-		}
-
-		public static string ToJson(object obj, bool prettyPrint)
-		{
 			if (obj == null)
 				return "";
-			return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+			return JsonConvert.SerializeObject(obj, Formatting.None, settings);
 		}
 
 		public static T FromJson<T>(string json)
 		{
-			return (T)FromJson(json, typeof(T));
-		}
-
-		public static object FromJson(string json, Type type)
-		{
 			if (string.IsNullOrEmpty(json))
-				return null;
-			return JsonConvert.DeserializeObject(json, type, settings);
-		}
-
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			JsonConvert.PopulateObject(json, objectToOverwrite, settings);
+				return default(T);
+			return JsonConvert.DeserializeObject<T>(json, settings);
 		}
 
 		// Public fields and [SerializeField] ones, never [NonSerialized] ones nor properties; enums as numbers;

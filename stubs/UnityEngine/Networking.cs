@@ -10,7 +10,6 @@ namespace UnityEngine.Networking
 	public class UploadHandler : IDisposable
 	{
 		public byte[] data { get; protected set; }
-		public string contentType { get; set; }
 		public void Dispose() { }
 	}
 
@@ -98,11 +97,6 @@ namespace UnityEngine.Networking
 			}
 			isDone = true;
 			return new UnityWebRequestAsyncOperation { isDone = true, webRequest = this };
-		}
-
-		public UnityWebRequestAsyncOperation SendWebRequest()
-		{
-			return Send();
 		}
 
 		public void Dispose()

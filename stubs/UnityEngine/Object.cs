@@ -7,16 +7,6 @@ namespace UnityEngine
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 		internal bool destroyed;
 
-		public int GetInstanceID()
-		{
-			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-		}
-
-		public override string ToString()
-		{
-			return name + " (" + GetType().FullName + ")";
-		}
-
 		public override bool Equals(object other)
 		{
 			return other is Object o ? this == o : other == null && destroyed;
@@ -24,7 +14,7 @@ namespace UnityEngine
 
 		public override int GetHashCode()
 		{
-			return GetInstanceID();
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		}
 
 		// As in the engine, a destroyed object compares equal to null.
@@ -52,38 +42,9 @@ namespace UnityEngine
 		{
 			if (original is GameObject go)
 				return Engine.AwakeTree(go.Clone(go.name + "(Clone)"));
-			if (original is Component c)
-			{
-				GameObject copy = Engine.AwakeTree(c.gameObject.Clone(c.gameObject.name + "(Clone)"));
-				return copy.ComponentAt(c.gameObject.IndexOf(c));
-			}
 			Object o = (Object)original.MemberwiseClone();
 			o.name = original.name + "(Clone)";
 			return o;
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Instantiate(original, parent, false);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
-		{
-			Object o = Instantiate(original);
-			GameObject go = o is Component c ? c.gameObject : o as GameObject;
-			if ((object)go != null)
-				go.transform.SetParent(parent, worldPositionStays);
-			return o;
-		}
-
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Instantiate((Object)original);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, false);
 		}
 
 		// Destroyed at the end of the frame, as the engine does it.
@@ -91,10 +52,6 @@ namespace UnityEngine
 		{
 			if ((object)obj != null)
 				Engine.pendingDestroys.Add(obj);
-		}
-
-		public static void DontDestroyOnLoad(Object target)
-		{
 		}
 	}
 }

@@ -35,22 +35,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Prefs[key] = (long)value; }
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return Prefs.TryGetValue(key, out object v) && v is double d ? (float)d : defaultValue;
-		}
-
-		public static void SetFloat(string key, float value) { Prefs[key] = (double)value; }
-
-		public static string GetString(string key, string defaultValue = "")
-		{
-			return Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-		}
-
-		public static void SetString(string key, string value) { Prefs[key] = value; }
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { Prefs.Remove(key); }
-		public static void DeleteAll() { Prefs.Clear(); }
 
 		public static void Save()
 		{

@@ -47,8 +47,7 @@ namespace UnityEngine
 				string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, name + ".*") : new string[0];
 				if (files.Length == 0)
 					return null;
-				byte[] bytes = File.ReadAllBytes(files[0]);
-				return new TextAsset { name = name, bytes = bytes, text = File.ReadAllText(files[0]) };
+				return new TextAsset { name = name, text = File.ReadAllText(files[0]) };
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 				return new GameObject(name, false).GetComponent(type);

@@ -17,18 +17,11 @@ namespace UnityEngine
 
 		// True during the one frame after Engine.PressKey(key).
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 	}
 
 	public enum KeyCode
 	{
 		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
-		Space = 32,
-		Delete = 127,
-		Menu = 319
 	}
 }

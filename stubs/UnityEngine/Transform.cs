@@ -21,7 +21,6 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return parentTransform; }
-			set { SetParent(value); }
 		}
 
 		public Transform root
@@ -46,11 +45,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator()
 		{
 			return new List<Transform>(children).GetEnumerator();
-		}
-
-		public void SetParent(Transform p)
-		{
-			SetParent(p, true);
 		}
 
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -99,28 +93,12 @@ namespace UnityEngine
 			return t;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return (object)parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
+		public void SetAsFirstSibling()
 		{
 			if ((object)parentTransform == null)
 				return;
-			List<Transform> siblings = parentTransform.children;
-			siblings.Remove(this);
-			siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
+			parentTransform.children.Remove(this);
+			parentTransform.children.Insert(0, this);
 		}
 
 		internal virtual void CopyTo(Transform other)

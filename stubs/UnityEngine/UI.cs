@@ -27,11 +27,6 @@ namespace UnityEngine.UI
 		{
 			get { return GetComponent<Image>(); }
 		}
-
-		public bool IsInteractable()
-		{
-			return interactable;
-		}
 	}
 
 	public class Button : Selectable
@@ -53,66 +48,11 @@ namespace UnityEngine.UI
 	// The value is kept as set (no range): a blank slider can't know the range its prefab had.
 	public class Slider : Selectable
 	{
-		public class SliderEvent : UnityEvent<float>
-		{
-		}
-
-		private float current;
-		public SliderEvent onValueChanged = new SliderEvent();
-
-		public float value
-		{
-			get { return current; }
-			set
-			{
-				if (current == value)
-					return;
-				current = value;
-				onValueChanged.Invoke(value);
-			}
-		}
-
-		internal override Component Copy()
-		{
-			Slider s = (Slider)base.Copy();
-			s.onValueChanged = new SliderEvent();
-			return s;
-		}
+		public float value;
 	}
 
 	public class InputField : Selectable
 	{
-		public class OnChangeEvent : UnityEvent<string>
-		{
-		}
-
-		public class SubmitEvent : UnityEvent<string>
-		{
-		}
-
-		private string current = "";
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
-		public SubmitEvent onEndEdit = new SubmitEvent();
-
-		public string text
-		{
-			get { return current; }
-			set
-			{
-				string v = value ?? "";
-				if (current == v)
-					return;
-				current = v;
-				onValueChanged.Invoke(v);
-			}
-		}
-
-		internal override Component Copy()
-		{
-			InputField f = (InputField)base.Copy();
-			f.onValueChanged = new OnChangeEvent();
-			f.onEndEdit = new SubmitEvent();
-			return f;
-		}
+		public string text = "";
 	}
 }
