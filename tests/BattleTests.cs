@@ -6,8 +6,8 @@ public class BattleTests
 	const string Hint = "Canvas/Battle/Monster Image/TapperItem(Clone) [image: tapper]";
 	const string Advance = "click Canvas/Battle/Advance To Boss Button";
 	const string AdvanceShown = "Canvas/Battle/Advance To Boss Button [button]";
-	const string SkipToBoss = "click " + GameRun.Settings + "/Skip to boss/Button";
-	const string InstaKill = "click " + GameRun.Settings + "/Insta Kill/Button";
+	static readonly string SkipToBoss = GameRun.DebugItem("Skip to boss");
+	static readonly string InstaKill = GameRun.DebugItem("Insta Kill");
 
 
 	[Fact]

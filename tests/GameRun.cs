@@ -22,6 +22,9 @@ public sealed class GameRun
 	// The lines of the n-th screen printed (0 = the first "screen" command)
 	public string[] Lines(int n) => Output.Split("== screen")[n + 1].Split('\n');
 
+	// Clicks a debug item of the Settings tab (shown in a Debug build)
+	public static string DebugItem(string item) => "click " + Settings + "/" + item + "/Button";
+
 	public static string NewDataFolder() => Directory.CreateTempSubdirectory("pokeclicker-").FullName;
 
 	public static GameRun Play(params string[] commands) => PlayIn(NewDataFolder(), commands);

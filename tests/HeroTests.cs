@@ -10,14 +10,13 @@ public class HeroTests
 
 	static string Hero(int group) => GameRun.Heroes + "[" + group + "]";
 	static string LevelUp(int group) => "click " + Hero(group) + "/Level Up Button Panel/Level Up Button";
-	static string Debug(string item) => "click " + GameRun.Settings + "/" + item + "/Button";
 	static int Count(string text, string part) => text.Split(part).Length - 1;
 
 	[Fact]
 	public void FirstCatchUnlocksTheHeroAndARepeatGivesCandy()
 	{
 		var run = GameRun.Play("screen", "tap 40", "wait 1", "screen", "click " + GameRun.Dialog + "OneButtonImageDialog(Clone)/Button Panel/Button",
-			GameRun.SettingsTab, Debug("Give all monsters"), Debug("Skip to boss"), "click Canvas/Battle/Advance To Boss Button", Debug("Insta Kill"), "wait 0.6", "screen",
+			GameRun.SettingsTab, GameRun.DebugItem("Give all monsters"), GameRun.DebugItem("Skip to boss"), "click Canvas/Battle/Advance To Boss Button", GameRun.DebugItem("Insta Kill"), "wait 0.6", "screen",
 			HeroesTab, "click " + Hero(1) + "/Hero Image", "click " + Hero(2) + "/Hero Image", "click " + Hero(3) + "/Hero Image", "click " + Hero(4) + "/Hero Image", "screen");
 
 		Assert.Contains(Hero(1) + "/Panel/Name: ???", run.Lines(0));
@@ -33,7 +32,7 @@ public class HeroTests
 	public void HeroesLevelUpWithExpByTheBuyFactorAndCatchWhenUncaught()
 	{
 		var run = GameRun.Play(GameRun.Tutorial.Concat(new[] { LevelUp(1), "screen", Factor, "screen", LevelUp(1), Factor, "screen", Factor, "screen", Factor, "screen", Factor, "screen",
-			GameRun.SettingsTab, Debug("Skip to boss"), HeroesTab, LevelUp(2), "screen" }).ToArray());
+			GameRun.SettingsTab, GameRun.DebugItem("Skip to boss"), HeroesTab, LevelUp(2), "screen" }).ToArray());
 
 		Assert.Contains(Hero(1) + "/Panel/Level: Lv. 1", run.Lines(0));
 		Assert.Contains(Hero(1) + "/Level Up Button Panel/Level Up Button/Cost Panel/Cost: 11", run.Lines(0));
@@ -51,7 +50,7 @@ public class HeroTests
 	[Fact]
 	public void HeroCostGrowsOnePercentALevelAndDpsWithLevelAndCandy()
 	{
-		var run = GameRun.Play(GameRun.Tutorial.Concat(new[] { LevelUp(1), LevelUp(1), "screen", GameRun.SettingsTab, Debug("Give Candy"), HeroesTab, "click " + Hero(1) + "/Hero Image", "screen" }).ToArray());
+		var run = GameRun.Play(GameRun.Tutorial.Concat(new[] { LevelUp(1), LevelUp(1), "screen", GameRun.SettingsTab, GameRun.DebugItem("Give Candy"), HeroesTab, "click " + Hero(1) + "/Hero Image", "screen" }).ToArray());
 
 		Assert.Contains("Canvas/Hud/Exp Text: 4", run.Lines(0)); // 25 less 10 and 11
 		Assert.Contains(Hero(1) + "/Level Up Button Panel/Level Up Button/Cost Panel/Cost: 11", run.Lines(0)); // ceil(10 * 1.01^level)
@@ -64,7 +63,7 @@ public class HeroTests
 	[Fact]
 	public void AbilityUnlockedAtLevelTenIsBoughtWithExpAndDoublesTheHeroDps()
 	{
-		var run = GameRun.Play(GameRun.Tutorial.Concat(new[] { LevelUp(1), GameRun.SettingsTab, Debug("Fast forward 2 hrs"), HeroesTab, "click " + Hero(1) + "/Hero Image", "screen",
+		var run = GameRun.Play(GameRun.Tutorial.Concat(new[] { LevelUp(1), GameRun.SettingsTab, GameRun.DebugItem("Fast forward 2 hrs"), HeroesTab, "click " + Hero(1) + "/Hero Image", "screen",
 			"click " + Info + "/Button Panel/Button", Factor, LevelUp(1), "click " + Hero(1) + "/Hero Image", "screen", "click " + Ability + "/Button Panel/Buy Button", "screen" }).ToArray());
 
 		Assert.Contains(Ability + "/Panel/Unlock Text: Unlocks at level 10", run.Lines(0));
@@ -82,8 +81,8 @@ public class HeroTests
 	public void HeroAtItsEvolutionLevelWithCandyEvolvesIntoItsNextForm()
 	{
 		// Leafling from level 1 to 5001 takes the exp of 200 levels
-		var commands = GameRun.Tutorial.Concat(new[] { GameRun.SettingsTab, Debug("Give Candy"), HeroesTab, LevelUp(1), "screen", GameRun.SettingsTab,
-			Debug("Skip 100 levels"), Debug("Skip 100 levels"), HeroesTab, Factor, Factor, Factor, Factor })
+		var commands = GameRun.Tutorial.Concat(new[] { GameRun.SettingsTab, GameRun.DebugItem("Give Candy"), HeroesTab, LevelUp(1), "screen", GameRun.SettingsTab,
+			GameRun.DebugItem("Skip 100 levels"), GameRun.DebugItem("Skip 100 levels"), HeroesTab, Factor, Factor, Factor, Factor })
 			.Concat(Enumerable.Repeat(LevelUp(1), 5))
 			.Concat(new[] { "screen", "click Canvas/Battle/Evolution Button", "screen", "click " + GameRun.Dialog + "TwoButtonImageDialog(Clone)/Button Panel/Button", "screen" });
 		var run = GameRun.Play(commands.ToArray());

@@ -37,7 +37,7 @@ public class MenuTests
 	public void BossMusicPlaysDuringABossAndTheToggleStopsIt()
 	{
 		string music = $"click {GameRun.Settings}/Music";
-		var run = GameRun.Play(GameRun.Tutorial.Concat(new[] { GameRun.SettingsTab, $"click {GameRun.Settings}/Skip to boss/Button",
+		var run = GameRun.Play(GameRun.Tutorial.Concat(new[] { GameRun.SettingsTab, GameRun.DebugItem("Skip to boss"),
 			"click Canvas/Battle/Advance To Boss Button", "screen", music, "screen", music, "screen", "click Canvas/Battle/Back Button", "wait 1", "screen" }).ToArray());
 		string[] screens = run.Output.Split("== screen");
 

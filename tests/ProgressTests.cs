@@ -2,7 +2,7 @@ namespace PokeClicker.Tests;
 
 public class ProgressTests
 {
-	const string Skip = "click " + GameRun.Settings + "/Skip 100 levels/Button";
+	static readonly string Skip = GameRun.DebugItem("Skip 100 levels");
 	const string Ascend = "click Canvas/Battle/Ascension Button";
 	const string Confirm = "click " + GameRun.Dialog + "TwoButtonDialog(Clone)/Button Panel/Button";
 	const string Bonus = "Canvas/Menus/Bonuses Menu/Bonus List/BonusItem(Clone)";

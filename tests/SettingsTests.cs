@@ -65,7 +65,7 @@ public class SettingsTests
 	[Fact]
 	public void AnalyticsRecordsEventsInOrderAndAnExceptionAsAnError()
 	{
-		var run = GameRun.Play(GameRun.Tutorial.Concat(new[] { GameRun.SettingsTab, $"click {GameRun.Settings}/Throw Exception Now/Button", "tap 1", "screen" }).ToArray());
+		var run = GameRun.Play(GameRun.Tutorial.Concat(new[] { GameRun.SettingsTab, GameRun.DebugItem("Throw Exception Now"), "tap 1", "screen" }).ToArray());
 
 		string[] expected = { "catchMonster", "bossDefeat", "levelMilestone", "applicationError" };
 		var events = run.Errors.Split('\n').Where(line => line.StartsWith("DDNA event ")).Select(line => line.Split(' ')[2]);

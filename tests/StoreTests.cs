@@ -12,7 +12,7 @@ public class StoreTests
 	const string StoreTab = "click Canvas/Menu Buttons/Iap Menu Button";
 	const string WatchAd = "click Canvas/Battle/Watch Ad Button";
 	const string Leafling = "click " + GameRun.Heroes + "[1]/Level Up Button Panel/Level Up Button";
-	const string Skip = "click " + GameRun.Settings + "/Skip 100 levels/Button";
+	static readonly string Skip = GameRun.DebugItem("Skip 100 levels");
 
 	static string Buy(int row) => "click " + Row + "[" + row + "]/Button Panel/Buy Button";
 
