@@ -83,7 +83,7 @@ public class Formulas
 			}
 		}
 
-		dps *= 1 + 0.2 * playerMonster.evolutionTokens;
+		dps *= 1 + 0.2 * Math.Max(0, playerMonster.evolutionTokens);
 
 		if (playerMonster.groupId == 0)
 		{

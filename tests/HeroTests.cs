@@ -78,21 +78,25 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void HeroAtItsEvolutionLevelWithCandyEvolvesIntoItsNextForm()
+	public void HeroAtItsEvolutionLevelEvolvesIntoItsNextFormAndTooLittleCandyTakesNoDps()
 	{
-		// Leafling from level 1 to 5001 takes the exp of 200 levels
-		var commands = GameRun.Tutorial.Concat(new[] { GameRun.SettingsTab, GameRun.DebugItem("Give Candy"), HeroesTab, LevelUp(1), "screen", GameRun.SettingsTab,
-			GameRun.DebugItem("Skip 100 levels"), GameRun.DebugItem("Skip 100 levels"), HeroesTab, Factor, Factor, Factor, Factor })
+		// Leafling from level 1 to 8001 takes the exp of 300 levels; their bosses give it far less than the 15 candy of two evolutions
+		var commands = GameRun.Tutorial.Concat(new[] { HeroesTab, LevelUp(1), "screen", GameRun.SettingsTab,
+			GameRun.DebugItem("Skip 100 levels"), GameRun.DebugItem("Skip 100 levels"), GameRun.DebugItem("Skip 100 levels"), HeroesTab, Factor, Factor, Factor, Factor })
 			.Concat(Enumerable.Repeat(LevelUp(1), 5))
-			.Concat(new[] { "screen", "click Canvas/Battle/Evolution Button", "screen", "click " + GameRun.Dialog + "TwoButtonImageDialog(Clone)/Button Panel/Button", "screen" });
+			.Concat(new[] { "screen", "click Canvas/Battle/Evolution Button", "screen", "click " + GameRun.Dialog + "TwoButtonImageDialog(Clone)/Button Panel/Button", "screen" })
+			.Concat(Enumerable.Repeat(LevelUp(1), 3))
+			.Concat(new[] { "click Canvas/Battle/Evolution Button", "click " + GameRun.Dialog + "TwoButtonImageDialog(Clone)/Button Panel/Button", "screen" });
 		var run = GameRun.Play(commands.ToArray());
 
-		Assert.DoesNotContain("Canvas/Battle/Evolution Button [button]", run.Lines(0)); // candy enough, level 1 not
+		Assert.DoesNotContain("Canvas/Battle/Evolution Button [button]", run.Lines(0));
 		Assert.Contains(Hero(1) + "/Panel/Level: Lv. 5001", run.Lines(1));
 		Assert.Contains("Canvas/Battle/Evolution Button [button]", run.Lines(1));
 		Assert.Contains(GameRun.Dialog + "TwoButtonImageDialog(Clone)/Text: Do you want to evolve Leafling?", run.Lines(2));
-		Assert.Contains("Congratulations! Leafling evolved into Leafrond!", run.Screen);
-		Assert.Equal("Leafrond", run.Text(Hero(1) + "/Panel/Name"));
-		Assert.False(run.Shows("Canvas/Battle/Evolution Button [button]"));
+		Assert.Contains(run.Lines(3), line => line.EndsWith("Text: Congratulations! Leafling evolved into Leafrond!"));
+		Assert.Contains(Hero(1) + "/Panel/Name: Leafrond", run.Lines(3));
+		Assert.DoesNotContain("Canvas/Battle/Evolution Button [button]", run.Lines(3));
+		Assert.Contains("Congratulations! Leafrond evolved into Leafgrove!", run.Screen);
+		Assert.Equal("64,008 DPS", run.Text(Hero(1) + "/Panel/Dps")); // 8 x level 8001: candy at or below 0 adds nothing and takes nothing
 	}
 }
