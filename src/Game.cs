@@ -49,6 +49,7 @@ public class Game : MonoBehaviour
 		MenuManager.Initialize();
 		AnimationManager.Initialize();
 		ZoneManager.Initialize();
+		SettingsManager.Initialize();
 		BonusManager.Initialize();
 		HeroesManager.Initialize();
 		AchievementManager.Initialize();
@@ -57,7 +58,6 @@ public class Game : MonoBehaviour
 		BattleManager.GenerateNewMonster();
 		AdsManager.Initialize();
 		RandomSpawnManager.Initialize();
-		SettingsManager.Initialize();
 		AscensionManager.Initialize();
 		AnalyticsManager.Initialize();
 		DDNA.Instance.StartSDK();

@@ -17,6 +17,8 @@ public class SettingsTests
 		Assert.Equal(new[] { "OFF", "OFF", "OFF", "ON", "ON", "ON" }, Toggles.Select(toggle => second.Text($"{GameRun.Settings}/{toggle}/Toggle")));
 		Assert.DoesNotContain("[audio:", first.Screen);
 		Assert.DoesNotContain("[audio:", second.Screen);
+		Assert.DoesNotContain("Ads initialized", first.Errors); // Preload Ads off at its start, on at the next
+		Assert.Contains("Ads initialized", second.Errors);
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the Unity Ads service (UnityEngine.Advertisements): every ad plays to the end.
+// Stand-in for the Unity Ads service (UnityEngine.Advertisements): every ad plays to the end, unless a test sets the result of the next ads.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -21,6 +21,7 @@ namespace UnityEngine.Advertisements
 		public static void Initialize(string gameId, bool testMode)
 		{
 			isInitialized = true;
+			Debug.Log("Ads initialized for game " + gameId);
 		}
 
 		public static bool IsReady(string placementId)
