@@ -9,7 +9,6 @@ public class BattleTests
 	static readonly string SkipToBoss = GameRun.DebugItem("Skip to boss");
 	static readonly string InstaKill = GameRun.DebugItem("Insta Kill");
 
-
 	[Fact]
 	public void HeroDpsDefeatsMonstersForExpAndAdvancesTheLevel()
 	{

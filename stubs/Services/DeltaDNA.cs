@@ -1,4 +1,4 @@
-// Stand-in for the deltaDNA analytics SDK: keeps the recorded events in memory and logs them; engagements answer with no parameters.
+// Stand-in for the deltaDNA analytics SDK: logs the recorded events; engagements answer with no parameters.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,9 +17,6 @@ namespace DeltaDNA
 
 	public class DDNA : Singleton<DDNA>
 	{
-		// Test hook: every event recorded since the SDK started.
-		public List<GameEvent> events = new List<GameEvent>();
-
 		public bool HasStarted { get; private set; }
 
 		public void StartSDK()
@@ -35,7 +32,6 @@ namespace DeltaDNA
 				Debug.Log("DDNA not started, event " + gameEvent.name + " dropped");
 				return;
 			}
-			events.Add(gameEvent);
 			Debug.Log("DDNA event " + gameEvent.name + " " + gameEvent.parameters);
 		}
 

@@ -8,18 +8,15 @@ public static class UnityLocalNotifications
 	public class Notification
 	{
 		public int id;
-		public TimeSpan delay;
-		public string title;
-		public string message;
 	}
 
-	// Test hook: the notifications scheduled and not cancelled.
+	// The notifications scheduled and not cancelled.
 	public static List<Notification> notifications = new List<Notification>();
 	static int lastId;
 
 	public static int SendNotification(TimeSpan delay, string title, string message, Color32 bgColor, bool sound, bool vibrate, bool lights, string bigIcon, string soundName, string channel)
 	{
-		var notification = new Notification { id = ++lastId, delay = delay, title = title, message = message };
+		var notification = new Notification { id = ++lastId };
 		notifications.Add(notification);
 		Debug.Log("Notification " + notification.id + " in " + delay + ": " + title);
 		return notification.id;

@@ -13,23 +13,21 @@ namespace UnityEngine.Purchasing.Extension
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable }
 
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum PurchaseProcessingResult { Complete }
 
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+	public enum PurchaseFailureReason { PaymentDeclined }
 
 	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 
 	public class ProductDefinition
 	{
 		public string id { get; private set; }
-		public ProductType type { get; private set; }
 
 		public ProductDefinition(string id, ProductType type)
 		{
 			this.id = id;
-			this.type = type;
 		}
 	}
 
@@ -212,7 +210,7 @@ namespace UnityEngine.Purchasing
 
 namespace UnityEngine.Purchasing.Security
 {
-	public enum GooglePurchaseState { Purchased, Cancelled, Refunded }
+	public enum GooglePurchaseState { Purchased }
 
 	public interface IPurchaseReceipt
 	{

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: Component, Behaviour and MonoBehaviour (lifecycle run by Engine, coroutines).
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -21,11 +20,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component
 		{
 			return owner.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return owner.GetComponent(type);
 		}
 
 		// The copy Instantiate makes: same settings, no runtime listeners.

@@ -25,7 +25,6 @@ namespace UnityEngine
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
 		}
 
-
 		private static string Text(object message)
 		{
 			return message == null ? "Null" : message.ToString();

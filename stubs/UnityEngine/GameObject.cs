@@ -11,10 +11,6 @@ namespace UnityEngine
 		private bool active = true;
 
 		// A new object is a root of the scene, as in the engine.
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, true)
 		{
 		}
@@ -30,7 +26,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return rectTransform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 
 		public bool activeInHierarchy

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public static class Mathf
 	{
-
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
@@ -14,7 +13,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		private static System.Random generator = new System.Random();
-
 
 		// max is excluded (as the engine does it), unless min == max.
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
@@ -32,9 +30,6 @@ namespace UnityEngine
 		public float y;
 
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-
-
-
 	}
 
 	[Serializable]
@@ -53,11 +48,10 @@ namespace UnityEngine
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
-
 	}
 
 	[Serializable]
-	public struct Color : IEquatable<Color>
+	public struct Color
 	{
 		public float r;
 		public float g;
@@ -65,18 +59,10 @@ namespace UnityEngine
 		public float a;
 
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 
 		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-
-		public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
-		public override bool Equals(object other) { return other is Color c && Equals(c); }
-		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
-		public static bool operator ==(Color x, Color y) { return x.Equals(y); }
-		public static bool operator !=(Color x, Color y) { return !x.Equals(y); }
-
 	}
 
 	[Serializable]
@@ -88,24 +74,11 @@ namespace UnityEngine
 		public byte a;
 
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-
-		private static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
-
 	}
 
 	[Serializable]
 	public struct Rect
 	{
-		public float x;
-		public float y;
-		public float width;
 		public float height;
-
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 	}
 }

@@ -7,10 +7,9 @@ using System.Text;
 
 namespace UnityEngine.Networking
 {
-	public class UploadHandler : IDisposable
+	public class UploadHandler
 	{
 		public byte[] data { get; protected set; }
-		public void Dispose() { }
 	}
 
 	public sealed class UploadHandlerRaw : UploadHandler
@@ -18,11 +17,10 @@ namespace UnityEngine.Networking
 		public UploadHandlerRaw(byte[] data) { this.data = data; }
 	}
 
-	public class DownloadHandler : IDisposable
+	public class DownloadHandler
 	{
 		public byte[] data { get; internal set; }
 		public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
-		public void Dispose() { }
 	}
 
 	public sealed class DownloadHandlerBuffer : DownloadHandler
@@ -31,10 +29,9 @@ namespace UnityEngine.Networking
 
 	public sealed class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		public UnityWebRequest webRequest { get; internal set; }
 	}
 
-	public class UnityWebRequest : IDisposable
+	public class UnityWebRequest
 	{
 		private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		private readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
@@ -51,8 +48,6 @@ namespace UnityEngine.Networking
 		}
 
 		public long responseCode { get; private set; }
-		public string error { get; private set; }
-		public bool isDone { get; private set; }
 		// Nothing answered (no connection, bad address, timeout).
 		public bool isNetworkError { get; private set; }
 		public bool isHttpError { get { return responseCode >= 400; } }
@@ -84,8 +79,6 @@ namespace UnityEngine.Networking
 						byte[] body = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
 						if (downloadHandler != null)
 							downloadHandler.data = body;
-						if (isHttpError)
-							error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
 					}
 				}
 			}
@@ -93,14 +86,8 @@ namespace UnityEngine.Networking
 			{
 				isNetworkError = true;
 				responseCode = 0;
-				error = e.Message;
 			}
-			isDone = true;
-			return new UnityWebRequestAsyncOperation { isDone = true, webRequest = this };
-		}
-
-		public void Dispose()
-		{
+			return new UnityWebRequestAsyncOperation { isDone = true };
 		}
 	}
 }

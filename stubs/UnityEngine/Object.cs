@@ -32,11 +32,6 @@ namespace UnityEngine
 			return !(x == y);
 		}
 
-		public static implicit operator bool(Object o)
-		{
-			return o != null;
-		}
-
 		// A deep copy (children and components) named "X(Clone)"; it joins the scene when parented under a scene object.
 		public static Object Instantiate(Object original)
 		{

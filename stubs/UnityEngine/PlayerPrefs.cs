@@ -35,7 +35,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Prefs[key] = (long)value; }
 
-
 		public static void Save()
 		{
 			if (prefs != null)
