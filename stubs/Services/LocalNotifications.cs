@@ -5,26 +5,20 @@ using UnityEngine;
 
 public static class UnityLocalNotifications
 {
-	public class Notification
-	{
-		public int id;
-	}
-
-	// The notifications scheduled and not cancelled.
-	public static List<Notification> notifications = new List<Notification>();
+	// The ids of the notifications scheduled and not cancelled.
+	public static List<int> notifications = new List<int>();
 	static int lastId;
 
 	public static int SendNotification(TimeSpan delay, string title, string message, Color32 bgColor, bool sound, bool vibrate, bool lights, string bigIcon, string soundName, string channel)
 	{
-		var notification = new Notification { id = ++lastId };
-		notifications.Add(notification);
-		Debug.Log("Notification " + notification.id + " in " + delay + ": " + title);
-		return notification.id;
+		notifications.Add(++lastId);
+		Debug.Log("Notification " + lastId + " in " + delay + ": " + title);
+		return lastId;
 	}
 
 	public static void CancelNotification(int id)
 	{
-		notifications.RemoveAll(n => n.id == id);
+		notifications.Remove(id);
 		Debug.Log("Notification " + id + " cancelled");
 	}
 }
