@@ -25,10 +25,16 @@ class Program
 				case "":
 					break;
 				case "wait":
-					Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+					float seconds;
+					if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+						goto default;
+					Engine.Run(seconds);
 					break;
 				case "tap":
-					for (int i = rest.Length > 0 ? int.Parse(rest) : 1; i > 0; i--)
+					int taps = 1;
+					if (rest.Length > 0 && !int.TryParse(rest, out taps))
+						goto default;
+					for (int i = taps; i > 0; i--)
 					{
 						GameObjectRef.MonsterImage.GetComponent<Button>().onClick.Invoke();
 						Engine.Frame(FRAME);
@@ -39,6 +45,8 @@ class Program
 					break;
 				case "type":
 					int split = rest.LastIndexOf(' ');
+					if (split < 0)
+						goto default;
 					Report(Engine.Type(rest.Substring(0, split), rest.Substring(split + 1)));
 					break;
 				case "back":
@@ -53,7 +61,7 @@ class Program
 					Application.Quit();
 					break;
 				default:
-					Console.WriteLine("unknown command: " + line);
+					Console.WriteLine("unknown command or arguments: " + line);
 					break;
 			}
 		}

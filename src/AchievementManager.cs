@@ -100,6 +100,7 @@ public class AchievementManager : Manager {
             }
 
             achievementItems.Add(achievement.groupId, achievementItem);
+            CheckForCompletion(achievement.category, GetProgress(achievement));
         }
 
         collectedAchievementCount = GetCollectedCount();

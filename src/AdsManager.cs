@@ -12,6 +12,7 @@ public class AdsManager : Manager
     static int regularAdRewardAmount = 10;
     static int superAdRewardAmount = 25;
     static int watchAdUpperLimit24Hours = 25;
+    static float adLoadTimeoutSeconds = 10;
 
     public static Coroutine currentCoroutine;
 
@@ -191,8 +192,14 @@ public class AdsManager : Manager
 
     static IEnumerator ShowAdWhenReady(bool isSuperAd, bool isSuperFastModeReward)
     {
+        float giveUpTime = Time.time + adLoadTimeoutSeconds;
         while (!Advertisement.IsReady(zoneId))
         {
+            if (Time.time > giveUpTime)
+            {
+                HandleShowResult(ShowResult.Failed, isSuperAd, isSuperFastModeReward);
+                yield break;
+            }
             yield return null;
         }
 

@@ -122,6 +122,8 @@ public class BattleManager : Manager {
     public static void Redraw() {
         bossTimer = BOSS_TIMER_DISABLED;
         SetBossUnavailable();
+        GameObjectRef.BackButton.gameObject.SetActive(false);
+        Game.SetMusicMode(false);
         GenerateNewMonster();
         Hud.updateLevelText(player.level);
         Hud.updateMonsterNumText(player.monsterNum);

@@ -290,7 +290,7 @@ public class HeroesManager : Manager {
       if (currentMonster.evolutionTokenCost > 0 && playerMonster.evolutionTokens >= currentMonster.evolutionTokenCost && playerMonster.level >= currentMonster.getEvolutionLevel()) {
         evolutionGroupId = playerMonster.groupId;
         GameObjectRef.EvolutionButton.gameObject.SetActive(true);
-      } else if (playerMonster.level >= currentMonster.getEvolutionLevel()) {
+      } else if (currentMonster.evolutionTokenCost == 0 && playerMonster.level >= currentMonster.getEvolutionLevel()) {
         evolutionGroupId = playerMonster.groupId;
         GameObjectRef.EvolutionButton.gameObject.SetActive(true);
       }

@@ -31,7 +31,7 @@ public class ManualPathFinder {
                     IntPtr fileClass = AndroidJNI.FindClass("java/io/File");
                     IntPtr getAbsPathMethod = AndroidJNIHelper.GetMethodID(fileClass, "getAbsolutePath", "()Ljava/lang/String;");
 
-                    externalPath = AndroidJNI.CallStringMethod(tempInr, getAbsPathMethod, new jvalue[0]);
+                    externalPath = tempInr == IntPtr.Zero ? null : AndroidJNI.CallStringMethod(tempInr, getAbsPathMethod, new jvalue[0]);
 
                     internalPath = AndroidJNI.CallStringMethod(fileInt, getAbsPathMethod, new jvalue[0]);
                     
@@ -43,7 +43,7 @@ public class ManualPathFinder {
                     {
                         paths.Add(internalPath);
                     }
-                    if (!paths.Contains(externalPath))
+                    if (externalPath != null && !paths.Contains(externalPath))
                     {
                         paths.Add(externalPath);
                     }

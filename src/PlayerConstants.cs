@@ -83,6 +83,7 @@ public class Player : Currency
                 if (parameters.ContainsKey("startAtLevel"))
                 {
                     level = System.Convert.ToInt32(parameters["startAtLevel"]);
+                    startedAtLevel = level;
 
                 }
 

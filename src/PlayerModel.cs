@@ -23,6 +23,8 @@ public static class PlayerModel
     private static BinaryFormatter bf;
     private static RijndaelManaged crypto;
 
+    private static readonly string[] fileNames = new string[] { "temp", "info.dat", "info.dat.old" };
+
     // Save files only hold a serialized string, so no type may be bound while reading them.
     private sealed class StringOnlyBinder : SerializationBinder
     {
@@ -66,7 +68,6 @@ public static class PlayerModel
         List<Player> players = new List<Player>();
         string path;
         Player player;
-        string[] fileNames = new string[] { "temp", "info.dat", "info.dat.old" };
 
         //Add all the player files to list
         foreach (string persistantPath in ManualPathFinder.paths)
@@ -140,7 +141,13 @@ public static class PlayerModel
 
     public static void Delete()
     {
-        File.Delete(Application.persistentDataPath + "/info.dat");
+        foreach (string persistantPath in ManualPathFinder.paths)
+        {
+            foreach (string fileName in fileNames)
+            {
+                File.Delete(Path.Combine(persistantPath, fileName));
+            }
+        }
         player = null;
         Log.Info("Deleting player");
     }
@@ -200,7 +207,7 @@ public static class PlayerModel
                     } catch (System.UnauthorizedAccessException e)
                     {
                         Log.Info("Cannot Commit to path: " + filepath);
-                        while (persistentDataPath == ManualPathFinder.paths[tries]) { tries += 1; }
+                        while (persistentDataPath == ManualPathFinder.paths.ElementAtOrDefault(tries)) { tries += 1; }
                         persistentDataPath = ManualPathFinder.paths.ElementAtOrDefault(tries);
                         if (persistentDataPath == null)
                         {
@@ -235,7 +242,7 @@ public static class PlayerModel
                     } catch (System.UnauthorizedAccessException e)
                     {
                         Log.Info("Cannot Commit to path2: " + newFilepath);
-                        while (persistentDataPath == ManualPathFinder.paths[tries]) { tries += 1; } 
+                        while (persistentDataPath == ManualPathFinder.paths.ElementAtOrDefault(tries)) { tries += 1; } 
                         persistentDataPath = ManualPathFinder.paths.ElementAtOrDefault(tries);
                         if (persistentDataPath == null)
                         {

@@ -352,11 +352,11 @@ public class SettingsManager : Manager
 			yield break;
 		}
 
-		string requestJson = "{ \"code\": \"" + codeValue + "\"}";
+		string requestJson = "{ \"code\": \"" + codeValue.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}";
 		byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes (requestJson);
 		var link = (string) GameDataManager.GetGameTuning().Get("redeem_code_resource");
 
-		var www = new UnityWebRequest(link + "pocket_catcher/redeem_code_resource/create/?_format=json", "POST");
+		using var www = new UnityWebRequest(link + "pocket_catcher/redeem_code_resource/create/?_format=json", "POST");
 		www.uploadHandler = (UploadHandler) new UploadHandlerRaw(bodyRaw);
         www.downloadHandler = (DownloadHandler) new DownloadHandlerBuffer();
         www.SetRequestHeader("Content-Type", "application/json");
@@ -395,6 +395,10 @@ public class SettingsManager : Manager
 		catch (Exception e)
 		{
 			Log.Info(e.Message);
+			DialogManager.ShowOneButtonDialog(
+				GameDataManager.getMessage("settings", "redeem_code", "title_error"),
+				GameDataManager.getMessage("settings", "redeem_code", "network_error")
+			);
 			yield break;
 		}
 

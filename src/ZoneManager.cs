@@ -103,7 +103,8 @@ class ZoneManager : Manager
 			List<int> zones = GameDataManager.GetMonsterZones(monster.id);
 			foreach(int zone in zones)
 			{
-				validMonsters.Get(zone).Add(monster);
+				if (!validMonsters.Get(zone).Contains(monster))
+					validMonsters.Get(zone).Add(monster);
 			}
 		}
 	}

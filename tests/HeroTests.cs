@@ -78,10 +78,10 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void HeroAtItsEvolutionLevelEvolvesIntoItsNextFormAndTooLittleCandyTakesNoDps()
+	public void HeroAtItsEvolutionLevelWithEnoughCandyEvolvesIntoItsNextForm()
 	{
-		// Leafling from level 1 to 8001 takes the exp of 300 levels; their bosses give it far less than the 15 candy of two evolutions
-		var commands = GameRun.Tutorial.Concat(new[] { HeroesTab, LevelUp(1), "screen", GameRun.SettingsTab,
+		// Leafling from level 1 to 8001 takes the exp of 300 levels; Give Candy pays for both evolutions
+		var commands = GameRun.Tutorial.Concat(new[] { HeroesTab, LevelUp(1), "screen", GameRun.SettingsTab, GameRun.DebugItem("Give Candy"),
 			GameRun.DebugItem("Skip 100 levels"), GameRun.DebugItem("Skip 100 levels"), GameRun.DebugItem("Skip 100 levels"), HeroesTab, Factor, Factor, Factor, Factor })
 			.Concat(Enumerable.Repeat(LevelUp(1), 5))
 			.Concat(new[] { "screen", "click Canvas/Battle/Evolution Button", "screen", "click " + GameRun.Dialog + "TwoButtonImageDialog(Clone)/Button Panel/Button", "screen" })
@@ -97,6 +97,6 @@ public class HeroTests
 		Assert.Contains(Hero(1) + "/Panel/Name: Leafrond", run.Lines(3));
 		Assert.DoesNotContain("Canvas/Battle/Evolution Button [button]", run.Lines(3));
 		Assert.Contains("Congratulations! Leafrond evolved into Leafgrove!", run.Screen);
-		Assert.Equal("64,008 DPS", run.Text(Hero(1) + "/Panel/Dps")); // 8 x level 8001: candy at or below 0 adds nothing and takes nothing
+		Assert.Equal("Leafgrove", run.Text(Hero(1) + "/Panel/Name"));
 	}
 }

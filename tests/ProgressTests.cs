@@ -85,7 +85,7 @@ public class ProgressTests
 	public void AscensionAfterLevel100BanksTheDustAndStartsOver()
 	{
 		var run = GameRun.Play([Ascend, "screen", "click " + GameRun.Dialog + "OneButtonDialog(Clone)/Button Panel/Button", .. GameRun.Tutorial,
-			GameRun.SettingsTab, Skip, "screen", Skip, Skip, "click Canvas/Menu Buttons/Heroes Menu Button",
+			GameRun.SettingsTab, Skip, "screen", Skip, Skip, GameRun.DebugItem("Skip to boss"), "click Canvas/Battle/Advance To Boss Button", "click Canvas/Menu Buttons/Heroes Menu Button",
 			"click " + GameRun.Heroes + "[1]/Level Up Button Panel/Level Up Button", Ascend, "screen", Confirm, "screen"]);
 		string dust = run.Lines(2).Text("Canvas/Hud/Dust Text").Split('+', ')')[1];
 
@@ -98,6 +98,9 @@ public class ProgressTests
 		Assert.Equal(1 + int.Parse(dust) + " (+0)", run.Text("Canvas/Hud/Dust Text"));
 		Assert.Equal("Lv. 0", run.Text(GameRun.Heroes + "[1]/Panel/Level"));
 		Assert.Equal("0", run.Text("Canvas/Hud/Exp Text"));
+		// ascending from a boss fight leaves it: no retreat, no boss music
+		Assert.False(run.Shows("Canvas/Battle/Back Button [button]"));
+		Assert.True(run.Shows("Game [audio: Main]"));
 	}
 
 	[Fact]

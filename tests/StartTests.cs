@@ -5,7 +5,8 @@ public class StartTests
 	[Fact]
 	public void NewGameStartsAtTheTutorialBossWithEveryList()
 	{
-		var run = GameRun.Play("screen");
+		// commands with missing or wrong arguments are reported and the host goes on
+		var run = GameRun.Play("wait", "tap x", "type word", "screen");
 
 		Assert.Equal("Leafling", run.Text("Canvas/Battle/Name Text"));
 		Assert.Equal("36 HP", run.Text("Canvas/Battle/Health Text"));
@@ -15,5 +16,6 @@ public class StartTests
 		Assert.Equal("1", run.Text("Canvas/Hud/Click Damage Text"));
 		Assert.Contains("Creating new player", run.Errors);
 		Assert.DoesNotContain("Exception", run.Errors);
+		Assert.Contains("unknown command or arguments: type word", run.Output);
 	}
 }

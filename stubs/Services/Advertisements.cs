@@ -1,4 +1,4 @@
-// Stand-in for the Unity Ads service (UnityEngine.Advertisements): every ad plays to the end, unless a test sets the result of the next ads.
+// Stand-in for the Unity Ads service (UnityEngine.Advertisements): every ad plays to the end, unless a test sets the result of the next ads or empties the inventory.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -14,6 +14,8 @@ namespace UnityEngine.Advertisements
 	{
 		// Test hook: the result the next ads end with (Finished unless a test sets another).
 		public static ShowResult nextResult = ShowResult.Finished;
+		// Test hook: whether an ad is there to show (true unless a test empties the inventory).
+		public static bool hasAds = true;
 
 		public static bool isSupported { get { return true; } }
 		public static bool isInitialized { get; private set; }
@@ -26,7 +28,7 @@ namespace UnityEngine.Advertisements
 
 		public static bool IsReady(string placementId)
 		{
-			return isInitialized;
+			return isInitialized && hasAds;
 		}
 
 		public static void Show(string placementId, ShowOptions options)

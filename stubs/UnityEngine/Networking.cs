@@ -31,7 +31,7 @@ namespace UnityEngine.Networking
 	{
 	}
 
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		private readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
@@ -88,6 +88,11 @@ namespace UnityEngine.Networking
 				responseCode = 0;
 			}
 			return new UnityWebRequestAsyncOperation { isDone = true };
+		}
+
+		// The request and its response are released in Send; nothing is left to release.
+		public void Dispose()
+		{
 		}
 	}
 }
