@@ -13,7 +13,7 @@ public class GameConstants
 	public static readonly byte[] IV = {
 		0x4b, 0x75, 0x70, 0x69, 0x6d, 0x6f, 0x6e, 0x2d, 0x69, 0x6e, 0x66, 0x6f, 0x2d, 0x69, 0x76, 0x31 };
 
-	public static readonly Color color_1f_1f_1f_1f = new Color(1f, 1f, 1f, 1f);
-	public static readonly Color color_028f_071f_1f_1f = new Color(0.28f, 0.71f, 1f, 1f);
+	public static readonly Color color_white = new Color(1f, 1f, 1f, 1f);
+	public static readonly Color color_dust_blue = new Color(0.28f, 0.71f, 1f, 1f);
 	public static readonly Color color_candy_green = new Color32(0x5c, 0xd6, 0x5c, 0xff);
 }

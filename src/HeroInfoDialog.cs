@@ -27,7 +27,7 @@ public class HeroInfoDialog : Dialog {
   		dialog.transform.Find("Monster Panel/Monster Image Stage 3").gameObject.SetActive(false);
 			Image monsterImage = dialog.transform.Find("Monster Panel/Monster Image Stage 2").GetComponent<Image>();
 			monsterImage.sprite = Resources.Load<Sprite>("Icons/Damage");
-			monsterImage.color = GameConstants.color_1f_1f_1f_1f;
+			monsterImage.color = GameConstants.color_white;
   	} else {
   		foreach(var monsterIter in GameDataManager.GetMonstersInGroup(monsterGroupId).GetEnumerator())
 			{
@@ -37,7 +37,7 @@ public class HeroInfoDialog : Dialog {
 
 				// show captured monsters
 				if (m.evolutionForm <= currentForm.evolutionForm) {
-					monsterImage.color = GameConstants.color_1f_1f_1f_1f;
+					monsterImage.color = GameConstants.color_white;
 				}
 			}
   	}

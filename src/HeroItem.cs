@@ -45,7 +45,7 @@ public class HeroItem {
 
 	public void ResetImageColor()
 	{
-		imageComponent.color = GameConstants.color_1f_1f_1f_1f;
+		imageComponent.color = GameConstants.color_white;
 	}
 
 	// The background of the hero's skill icons

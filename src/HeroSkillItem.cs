@@ -11,7 +11,7 @@ public class HeroSkillItem {
 	public HeroSkillItem (bool purchased, int order) {
 		heroSkillItem = Object.Instantiate(GameObjectRef.HeroSkillItem) as GameObject;
 
-		Color color = purchased ? GameConstants.color_1f_1f_1f_1f : dimmed;
+		Color color = purchased ? GameConstants.color_white : dimmed;
 		heroSkillItem.GetComponent<Image>().color = color;
 		heroSkillItem.transform.Find("Icon").GetComponent<Image>().color = color;
 	}

@@ -230,8 +230,8 @@ public class HeroesManager : Manager {
   public static void SetSkillItemPurchased(Upgrade upgrade) {
     HeroItem heroItem = heroItems.Get(upgrade.groupId);
     Transform heroSkillItem = heroItem.GetSkillsPanel().GetChild(upgrade.order-1);
-    heroSkillItem.GetComponent<Image>().color = GameConstants.color_1f_1f_1f_1f;
-    heroSkillItem.Find("Icon").GetComponent<Image>().color = GameConstants.color_1f_1f_1f_1f;
+    heroSkillItem.GetComponent<Image>().color = GameConstants.color_white;
+    heroSkillItem.Find("Icon").GetComponent<Image>().color = GameConstants.color_white;
   }
 
 	private static void EvolveHero(int groupId)

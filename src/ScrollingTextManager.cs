@@ -19,7 +19,7 @@ public class ScrollingTextManager
 		st1.SetText("+" + Formulas.FormatValue(exp) + " XP");
 
 		ScrollingText st2 = new ScrollingText();
-		st2.SetColor(GameConstants.color_028f_071f_1f_1f);
+		st2.SetColor(GameConstants.color_dust_blue);
 		st2.SetLocation(st2.GetX(), st2.GetY() - 70f);
 		st2.SetText("+" + Formulas.FormatValue(dust) + " Mystic Dust");
 	}
