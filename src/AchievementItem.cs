@@ -30,7 +30,7 @@ public class AchievementItem {
 
 	public void SetProgress(double progress, double maxProgress)
 	{
-		barComponent.value = (float)(((double)progress / (double)maxProgress) * 100.00);
+		barComponent.value = (float)((progress / maxProgress) * 100.00);
 		progressTextComponent.text = Formulas.FormatValue(System.Math.Min(progress, maxProgress)) + "/" + Formulas.FormatValue(maxProgress);
 	}
 

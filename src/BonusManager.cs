@@ -237,8 +237,7 @@ public class BonusManager : Manager {
         Bonus bonus = GetBonus("TREASURE_APPEARANCE_INCREASE");
         PlayerBonus playerBonus = playerBonuses.Get(bonus.id);
         if (playerBonus != null) {
-            double amount = bonus.amount / 100.0 * playerBonus.level;
-            return amount;
+            return bonus.amount / 100.0 * playerBonus.level;
         }
 
         return 0;

@@ -306,15 +306,14 @@ public class GameDataManager {
     // FTUES
     ftueDict = new Map<string, Ftue>();
     foreach(Ftue ftue in gameData.ftue) {
-      Ftue tempFtue = ftue;
-      tempFtue.encounterType = (encounterType)Enum.Parse(typeof(encounterType), tempFtue.encounterTypeString, ignoreCase: true);
+      ftue.encounterType = (encounterType)Enum.Parse(typeof(encounterType), ftue.encounterTypeString, ignoreCase: true);
       string ftueKey;
-      if (tempFtue.encounterType == encounterType.Boss) {
-        ftueKey = FTUEkey(tempFtue.ascensionCount, tempFtue.level, 1);
+      if (ftue.encounterType == encounterType.Boss) {
+        ftueKey = FTUEkey(ftue.ascensionCount, ftue.level, 1);
       } else {
-        ftueKey = FTUEkey(tempFtue.ascensionCount, tempFtue.level, tempFtue.encounterNumber);
+        ftueKey = FTUEkey(ftue.ascensionCount, ftue.level, ftue.encounterNumber);
       }
-      ftueDict.Add(ftueKey, tempFtue);
+      ftueDict.Add(ftueKey, ftue);
     }
 
     // Achievements

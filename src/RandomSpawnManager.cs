@@ -72,9 +72,7 @@ public class RandomSpawnManager : Manager
 	{
 		float min = (float)GameDataManager.GetGameTuning().Get("random_spawn_time_min") * 60;
 		float max = (float)GameDataManager.GetGameTuning().Get("random_spawn_time_max") * 60;
-		float t = Mathf.Ceil((UnityEngine.Random.Range(min, max)) / (1 + (float)BonusManager.GetTreasureCooldownReductionBonus()));
-
-		return t;
+		return Mathf.Ceil((UnityEngine.Random.Range(min, max)) / (1 + (float)BonusManager.GetTreasureCooldownReductionBonus()));
 	}
 
 	private static double GetExpReward()
@@ -92,8 +90,7 @@ public class RandomSpawnManager : Manager
 		int min = (int)GameDataManager.GetGameTuning().Get("random_spawn_hard_currency_min");
 		int max = (int)GameDataManager.GetGameTuning().Get("random_spawn_hard_currency_max");
 
-		int rand = UnityEngine.Random.Range(min, max + 1);
-		return rand;
+		return UnityEngine.Random.Range(min, max + 1);
     }
 
 	private static void StartSpawnTimer()

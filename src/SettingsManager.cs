@@ -357,8 +357,8 @@ public class SettingsManager : Manager
 		var link = (string) GameDataManager.GetGameTuning().Get("redeem_code_resource");
 
 		using var www = new UnityWebRequest(link + "pocket_catcher/redeem_code_resource/create/?_format=json", "POST");
-		www.uploadHandler = (UploadHandler) new UploadHandlerRaw(bodyRaw);
-        www.downloadHandler = (DownloadHandler) new DownloadHandlerBuffer();
+		www.uploadHandler = new UploadHandlerRaw(bodyRaw);
+        www.downloadHandler = new DownloadHandlerBuffer();
         www.SetRequestHeader("Content-Type", "application/json");
         
 		yield return www.Send();
