@@ -80,7 +80,7 @@ public class AdsManager : Manager
 
         if (adWatchStrikes >= watchAdUpperLimit24Hours)
         {
-            DialogManager.ShowOneButtonDialog("Error", "You have reached a limit of 25 videos watched within 24 hours. Please try again in an hour.", null);
+            DialogManager.ShowOneButtonDialog("Error", "You have reached a limit of " + watchAdUpperLimit24Hours + " videos watched within 24 hours. Please try again in an hour.", null);
         }
         else
         {
@@ -101,7 +101,7 @@ public class AdsManager : Manager
 
         if (adWatchStrikes >= watchAdUpperLimit24Hours)
         {
-            DialogManager.ShowOneButtonDialog("Error", "You have reached a limit of 25 videos watched within 24 hours. Please try again in an hour.", null);
+            DialogManager.ShowOneButtonDialog("Error", "You have reached a limit of " + watchAdUpperLimit24Hours + " videos watched within 24 hours. Please try again in an hour.", null);
         }
         else
         {

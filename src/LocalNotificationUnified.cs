@@ -12,7 +12,7 @@ public class LocalNotificationUnified {
         UnityLocalNotifications.CancelNotification(id);
     }
     public static void scheduledBonusNotification() {
-        if (PlayerPrefs.GetInt("notifications", 1) == 1) {
+        if (PlayerPrefs.GetInt(SettingsManager.NOTIFICATIONS, 1) == 1) {
             cancelAdBonusNotification();
             int notificationId = sendLocalNotification(
                 GameDataManager.getMessage("localNotification", "watch_ad", "title"),

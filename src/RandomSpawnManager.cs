@@ -82,7 +82,7 @@ public class RandomSpawnManager : Manager
 
     private static int GetHardCurrencyReward()
     {
-		if (player.lastRandomSpawnGoldTime + 600 > Formulas.GetTime())
+		if (player.lastRandomSpawnGoldTime + RANDOM_SPAWN_HC_COOLDOWN_MINS * 60 > Formulas.GetTime())
 		{
 			return 0;
 		}
