@@ -26,12 +26,12 @@ public class ManualPathFinder {
                     IntPtr fileInt = AndroidJNI.CallObjectMethod(activity.GetRawObject(),
                         getFilesDirMethod, new jvalue[0]);
 
-                    IntPtr tempInr = AndroidJNI.CallObjectMethod(activity.GetRawObject(), getExternalFilesDirMethod, _args);
+                    IntPtr externalFileInt = AndroidJNI.CallObjectMethod(activity.GetRawObject(), getExternalFilesDirMethod, _args);
 
                     IntPtr fileClass = AndroidJNI.FindClass("java/io/File");
                     IntPtr getAbsPathMethod = AndroidJNIHelper.GetMethodID(fileClass, "getAbsolutePath", "()Ljava/lang/String;");
 
-                    externalPath = tempInr == IntPtr.Zero ? null : AndroidJNI.CallStringMethod(tempInr, getAbsPathMethod, new jvalue[0]);
+                    externalPath = externalFileInt == IntPtr.Zero ? null : AndroidJNI.CallStringMethod(externalFileInt, getAbsPathMethod, new jvalue[0]);
 
                     internalPath = AndroidJNI.CallStringMethod(fileInt, getAbsPathMethod, new jvalue[0]);
                     
@@ -59,40 +59,40 @@ public class ManualPathFinder {
                         paths.Add(CanonicalPath);
                     }
 
-                    string possiblePath1 = null;
-                    possiblePath1 = GetPersistentDataPath
+                    string possiblePath = null;
+                    possiblePath = GetPersistentDataPath
                         ("storage", "sdcard0", "Android", "data", bundleIdentifier, "files");
 
-                    Log.Info("possiblePath1: " + possiblePath1);
-                    if(possiblePath1 != null)
+                    Log.Info("possiblePath1: " + possiblePath);
+                    if(possiblePath != null)
                     {
-                        if (!paths.Contains(possiblePath1))
+                        if (!paths.Contains(possiblePath))
                         {
-                            paths.Add(possiblePath1);
+                            paths.Add(possiblePath);
                         }
                     }
 
                     
-                    possiblePath1 = GetPersistentDataPath
+                    possiblePath = GetPersistentDataPath
                         ("storage", "sdcard1", "Android", "data", bundleIdentifier, "files");
-                    Log.Info("possiblePath2: " + possiblePath1);
-                    if (possiblePath1 != null)
+                    Log.Info("possiblePath2: " + possiblePath);
+                    if (possiblePath != null)
                     {
-                        if (!paths.Contains(possiblePath1))
+                        if (!paths.Contains(possiblePath))
                         {
-                            paths.Add(possiblePath1);
+                            paths.Add(possiblePath);
                         }
                     }
 
 
-                    possiblePath1 = GetPersistentDataPath
+                    possiblePath = GetPersistentDataPath
                         ("mnt", "sdcard", "Android", "data", bundleIdentifier, "files");
-                    Log.Info("possiblePath3: " + possiblePath1);
-                    if (possiblePath1 != null)
+                    Log.Info("possiblePath3: " + possiblePath);
+                    if (possiblePath != null)
                     {
-                        if (!paths.Contains(possiblePath1))
+                        if (!paths.Contains(possiblePath))
                         {
-                            paths.Add(possiblePath1);
+                            paths.Add(possiblePath);
                         }
                     }
                 }
